@@ -162,12 +162,12 @@ public class LevelLoop : MonoBehaviour
     }
 
     /// <summary>
-    /// The duration is always taken from the current tremor, even when the strength comes from the
-    /// end tremor.
+    /// The duration is taken from the current tremor, or from the last one once every tremor has
+    /// fired, even when the strength comes from the end tremor.
     /// </summary>
     void ActivateScreenShake(float strenght)
     {
-        follower.StartShake(tremors[CurrentTremor].Duration, strenght);
+        follower.StartShake(tremors[Mathf.Min(CurrentTremor, tremors.Count - 1)].Duration, strenght);
     }
 
     public void UpdateScore(int score)

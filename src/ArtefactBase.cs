@@ -152,6 +152,7 @@ public class ArtefactBase : MonoBehaviour {
             var thisRotation = rotationSpeed * Time.deltaTime * direction * Random.Range(0.1f, 1f);
 
             // For this axis, check the angle to make it follow a pendelum.
+            var previousAngle = currentAngle;
             currentAngle += thisRotation;
 
             // Clamping and flipping direction keeps the angle within plus or minus maxAngle, like
@@ -164,7 +165,8 @@ public class ArtefactBase : MonoBehaviour {
                 currentAngle = -maxAngle;
             }
 
-            transform.Rotate(swivelAxis.normalized, thisRotation, Space.Self);
+            // Only the clamped change is applied, so the tilt never passes maxAngle.
+            transform.Rotate(swivelAxis.normalized, currentAngle - previousAngle, Space.Self);
         }
 
         // Highlight only lasts one frame: it is reset here every frame, so the player code must

@@ -67,6 +67,8 @@ public class WrappingQTE : MonoBehaviour
 
     public void Hit()
     {
+        if (isDisabled) return;
+
         Debug.Log($"[DEBUG='QTE'] Hit on {Slider.value} while Min: {MinHitValue}, Max: {MaxHitValue}");
         // Both ends are exclusive, giving a window 0.2 wide.
         if (Slider.value > MinHitValue && Slider.value < MaxHitValue)

@@ -82,7 +82,7 @@ public class GameTests
     }
 
     [Fact]
-    public void AQuickTimeHitWrapsAChunkAndAMissHidesTheBarForASecond()
+    public void AQuickTimeHitWrapsAChunkAndAMissHidesAndLocksTheBarForASecond()
     {
         level.Go("statue");
         Press("e");
@@ -95,6 +95,11 @@ public class GameTests
         WaitUntil(() => !BarInZone);
         Press("e");
         Assert.False(level.Qte.Handle.activeSelf);
+        wrapLeft = level.Player.CurrenBubbleWrap;
+        float zone = level.Qte.MinHitValue;
+        Press("e");
+        Assert.Equal(wrapLeft, level.Player.CurrenBubbleWrap);
+        Assert.Equal(zone, level.Qte.MinHitValue);
         level.Wait(0.9f);
         Assert.False(level.Qte.Handle.activeSelf);
         level.Wait(0.2f);

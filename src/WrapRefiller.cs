@@ -14,7 +14,7 @@ public class WrapRefiller : MonoBehaviour
 
     protected void Awake()
     {
-        outline.OutlineColor = Color.white; ;
+        outline.OutlineColor = Color.white;
         outline.OutlineWidth = 10;
     }
 
